@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+using Autofac;
+
+using LazyCache;
+
+using Plugin.App.Services;
+using NullValueHandling = Newtonsoft.Json.NullValueHandling;
+using Clients.Bellissimo.Clients;
+using Clients.Bellissimo.Interfaces;
+using UniversalCommunicatorClientLibrary;
+using Plugin.App.Interfaces;
+using Resto.Front.Api.Attributes;
+using Plugin.Sdk;
+using Plugin.Sdk.Interfaces;
+using Serilog;
+
+using System.Reactive.Disposables;
+using Clients.General.HttpClient;
+using Clients.General.HttpClient.DI;
+using Clients.General.HttpClient.Models.Configurations;
+
+namespace Plugin
+{
+    [PluginLicenseModuleId(21016318)]
+    public sealed class EntryPoint : EntryPointWpfV8<FrontPlugin, GeneralConstantsService>
+    {
+
+        protected override LoggerConfiguration GetLoggerConfiguration()
+        {
+            return new LoggerConfiguration();
+        }
+
+        public override ContainerBuilder PreBuild(ContainerBuilder builder, Assembly assembly)
+        {
+            return base.PreBuild(builder, assembly);
+        }
+    }
+
+    public class FrontPlugin : IFrontPlugin
+    {
+        public void Configuration(ContainerBuilder builder)
+        {
+            builder.Register(_ =>
+                {
+                    return new CachingService();
+                })
+                .As<IAppCache>()
+                .SingleInstance();
+
+            builder.RegisterType<UniversalCommunicatorPluginConfigurationService>()
+                .AsSelf();
+
+            builder.RegisterType<BellissimoPluginConfigurationService>()
+                .AsSelf();
+
+            builder.RegisterType<FiscalizationService>()
+                .As<IFiscalizationService>()
+                .SingleInstance();
+
+            builder.RegisterType<NomenclatureService>()
+                .As<INomenclatureService>()
+                .SingleInstance();
+
+            builder.RegisterType<OrderConverter>()
+                .As<IOrderConverter>();
+
+            builder.Register(ctx =>
+            {
+                return new MenuItemsClient(ctx.Resolve<BellissimoPluginConfigurationService>().Get(),
+                    ctx.Resolve<ILogger>(), ctx.Resolve<IAppCache>());
+            }).As<IMenuItemsClient>();
+            
+            
+            builder.Register(ctx =>
+            {
+                return new OrganizationClient(ctx.Resolve<BellissimoPluginConfigurationService>().Get(),
+                    ctx.Resolve<ILogger>(), ctx.Resolve<IAppCache>());
+            }).As<IOrganizationClient>();
+            
+            builder.RegisterModule(new AutofacHttpClientModule()
+            {
+                HttpClientOptions = new HttpClientOptions()
+                {
+                    Timeout = TimeSpan.FromSeconds(10)
+                },
+                JsonConvertOptions = new JsonConvertOptions()
+                {
+                    NullValueHandling = NullValueHandling.Ignore
+                }
+            });
+
+            builder.Register(ctx => new UniversalCommunicatorClient(ctx.Resolve<HttpClientFabric>(), ctx.Resolve<ILogger>(), ctx.Resolve<UniversalCommunicatorPluginConfigurationService>().Get()))
+                .As<IUniversalCommunicatorClient>();
+        }
+
+        public void Run(IContainer container, CompositeDisposable subscription)
+        {
+            container.Resolve<INomenclatureService>().Start();
+        }
+
+        public void Stop(IContainer container)
+        {
+        }
+
+        public Dictionary<string, string> GetTags(IComponentContext context)
+        {
+            return new Dictionary<string, string>();
+        }
+    }
+}
