@@ -1,0 +1,9 @@
+namespace Plugin.Sdk
+{
+	/// <summary>
+	/// Общие константы плагина, регистрируемые точкой входа
+	/// </summary>
+	public class GeneralConstantsService
+	{
+	}
+}
