@@ -21,6 +21,11 @@ using System.Reactive.Disposables;
 using Clients.General.HttpClient;
 using Clients.General.HttpClient.DI;
 using Clients.General.HttpClient.Models.Configurations;
+using Plugin.App.Wpf.ViewModels;
+using Plugin.App.Wpf.Views;
+using Plugin.Sdk.Wpf.ViewModels;
+using ReactiveUI;
+using Resto.Front.Api.UI;
 
 namespace Plugin
 {
@@ -99,6 +104,24 @@ namespace Plugin
         public void Run(IContainer container, CompositeDisposable subscription)
         {
             container.Resolve<INomenclatureService>().Start();
+
+            subscription.Add(Resto.Front.Api.PluginContext.Operations.AddButtonToPluginsMenu(
+                "Bellissimo: настройки", viewManager => ShowSettings(container, viewManager)));
+        }
+
+        private static void ShowSettings(IContainer container, IViewManager viewManager)
+        {
+            var screen = new AppRouterScreen();
+            using var scope = container.BeginLifetimeScope(builder =>
+            {
+                builder.RegisterInstance(screen).As<IScreen>();
+                builder.RegisterInstance(viewManager);
+                builder.RegisterType<UniversalCommunicatorConfigurationViewModel>();
+                builder.RegisterType<UniversalCommunicatorConfigurationView>().PropertiesAutowired();
+            });
+
+            screen.View.Content = scope.Resolve<UniversalCommunicatorConfigurationView>();
+            screen.View.ShowDialog();
         }
 
         public void Stop(IContainer container)

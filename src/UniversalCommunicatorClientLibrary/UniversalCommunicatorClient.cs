@@ -29,10 +29,10 @@ namespace UniversalCommunicatorClientLibrary
 		public bool Refund(RefundSaleRequest request) => Post("refund", request);
 
 		/// <inheritdoc/>
-		public bool OpenZReport() => Post("zreport/open");
+		public bool OpenZReport() => Post("zreport/open", new { });
 
 		/// <inheritdoc/>
-		public bool CloseZReport() => Post("zreport/close");
+		public bool CloseZReport() => Post("zreport/close", new { });
 
 		#endregion
 
@@ -55,7 +55,7 @@ namespace UniversalCommunicatorClientLibrary
 		/// <summary>
 		/// Метод отправляет команду UniversalCommunicator, true при успехе
 		/// </summary>
-		private bool Post(string path, object? body = null)
+		private bool Post(string path, object body)
 		{
 			try
 			{

@@ -31,6 +31,11 @@ namespace Stubs
 		public List<JObject> Refunds { get; } = new List<JObject>();
 
 		/// <summary>
+		/// Полученные запросы: метод, путь и код ответа
+		/// </summary>
+		public List<string> Requests { get; } = new List<string>();
+
+		/// <summary>
 		/// Конструктор: данные из файла, прослушивание адреса prefix
 		/// </summary>
 		public ServiceStandIns(string dataFile, string prefix)
@@ -68,6 +73,10 @@ namespace Stubs
 
 				using var reader = new StreamReader(context.Request.InputStream);
 				var (status, answer) = Answer(context.Request, reader.ReadToEnd());
+				var request = $"{context.Request.HttpMethod} {context.Request.Url.AbsolutePath} {status}";
+				Console.WriteLine(request);
+				lock (Requests)
+					Requests.Add(request);
 				context.Response.StatusCode = status;
 				var body = Encoding.UTF8.GetBytes(answer?.ToString(Formatting.None) ?? string.Empty);
 				context.Response.ContentType = "application/json";

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using DynamicData;
-using Plugin.App.Extensions;
 using Plugin.App.Interfaces;
 using Plugin.App.Models;
 using Plugin.Sdk.Extensions;

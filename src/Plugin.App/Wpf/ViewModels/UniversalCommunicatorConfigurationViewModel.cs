@@ -19,7 +19,6 @@ using LazyCache;
 using Newtonsoft.Json;
 using Plugin.App.Models;
 using Plugin.App.Services;
-using Plugin.Sdk.General.Interfaces;
 using Plugin.Sdk.Wpf.Interfaces;
 using Plugin.Sdk.Wpf.ViewModels;
 using ReactiveUI;
@@ -80,7 +79,7 @@ namespace Plugin.App.Wpf.ViewModels
             try
             {
                 var client = new UniversalCommunicatorClient(_lifetimeScope.Resolve<HttpClientFabric>(), _logger,
-                    _universalCommunicatorConfigurationService.Get());
+                    flowData.Configuration);
                 var cacheNumber = client.CasheNumber();
                 if (string.IsNullOrEmpty(cacheNumber))
                 {
