@@ -60,7 +60,7 @@ namespace Plugin.Tests
 			fiscalization.AddFiscalInfo(new SendExternalData { Order = deleted.Id, Key = "UniversalCommunicator", ExternalData = FiscalJson });
 			Assert.Equal("42", fiscalization.GetFiscalInfo(deleted.Id)?.ReceiptSeq);
 			Assert.Equal("FM-1", fiscalization.GetFiscalInfo(fiscalized.Id)?.TerminalId);
-			Assert.Null(fiscalization.GetFiscalInfo(Guid.NewGuid()));
+			Assert.Throws<ArgumentNullException>(() => fiscalization.GetFiscalInfo(Guid.NewGuid()));
 
 			var wait = Stopwatch.StartNew();
 			while ((run.Host.TryGetOrderExternalDataByKey(order, "UniversalCommunicator") == null || fiscalization.GetFiscalInfo(deleted.Id) != null) && wait.Elapsed.TotalSeconds < 20)
@@ -107,6 +107,10 @@ namespace Plugin.Tests
 
 			IOrder notFiscalized = run.Host.AddOrder();
 			Assert.True(fiscalization.TryRefundOrder(ref notFiscalized));
+
+			IOrder damaged = run.Host.AddOrder();
+			((Order)damaged).ExternalData["UniversalCommunicator"] = FiscalJson.Substring(0, 40);
+			Assert.False(fiscalization.TryRefundOrder(ref damaged));
 			Assert.Single(run.Services.Refunds);
 		}
 

@@ -49,22 +49,19 @@ namespace Plugin.App.Wpf.ViewModels
 		/// Команда сохранения конфигурации
 		/// </summary>
 		[Reactive]
-		public ReactiveCommand<Unit, Unit> SaveCommand =>
-			ReactiveCommand.CreateFromObservable(Save).DisposeWith(_disposable);
+		public ReactiveCommand<Unit, Unit> SaveCommand { get; }
 
 		/// <summary>
 		/// Команда закрытия окна конфигурации
 		/// </summary>
 		[Reactive]
-		public ReactiveCommand<Unit, Unit> CancelCommand =>
-			ReactiveCommand.Create(((AppRouterScreen)HostScreen).View.Close).DisposeWith(_disposable);
+		public ReactiveCommand<Unit, Unit> CancelCommand { get; }
 
 		/// <summary>
 		/// Команда загрузки данных конфигурации
 		/// </summary>
 		[Reactive]
-		public ReactiveCommand<Unit, Unit> LoadCommand =>
-			ReactiveCommand.CreateFromObservable(Initialize).DisposeWith(_disposable);
+		public ReactiveCommand<Unit, Unit> LoadCommand { get; }
 
 		/// <inheritdoc cref="IViewManager"/>
 		[Reactive]
@@ -145,6 +142,9 @@ namespace Plugin.App.Wpf.ViewModels
 			_bellissimoPluginConfigurationService = bellissimoPluginConfigurationService;
 			_universalCommunicatorConfigurationService = universalCommunicatorConfigurationService;
 			ViewManager = viewManager;
+			SaveCommand = ReactiveCommand.CreateFromObservable(Save).DisposeWith(_disposable);
+			CancelCommand = ReactiveCommand.Create(((AppRouterScreen)HostScreen).View.Close).DisposeWith(_disposable);
+			LoadCommand = ReactiveCommand.CreateFromObservable(Initialize).DisposeWith(_disposable);
 
 			IsWaiting = Visibility.Visible;
 

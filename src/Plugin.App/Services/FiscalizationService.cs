@@ -83,13 +83,13 @@ namespace Plugin.App.Services
 			catch (ArgumentNullException ex)
 			{
 				_logger?.Information(ex, "[Error] При запросе данных фискализация для заказа произошел сбой {0}", ex.Message);
+				throw;
 			}
 			catch (Exception ex)
 			{
 				_logger?.Information(ex, "[Error] При запросе данных фискализация для заказа произошел не предвиденный сбой {0}", ex.Message);
+				throw;
 			}
-
-			return null;
 		}
 
 		/// <inheritdoc/>

@@ -347,7 +347,7 @@ namespace Plugin.App.Wpf.ViewModels
                     {
                         _dispatcher?.Invoke(() => { (HostScreen as AppRouterScreen)?.View?.Close(); });
                     }
-                }, _cancellationTokenSource.Token, TaskCreationOptions.None, TaskScheduler.Current);
+                }, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Current);
             }, RxApp.MainThreadScheduler);
         }
 
