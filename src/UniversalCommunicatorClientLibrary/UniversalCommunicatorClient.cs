@@ -39,7 +39,7 @@ namespace UniversalCommunicatorClientLibrary
 		/// <summary>
 		/// Метод возвращает номер кассы, пустое значение при недоступности сервиса или отказе
 		/// </summary>
-		public string? CasheNumber()
+		public string? CashNumber()
 		{
 			try
 			{

@@ -28,7 +28,7 @@ namespace Plugin.Tests
 
 			Assert.Equal("1655000000", new OrganizationClient(config, null, new CachingService()).GetOrganization()?.Inn);
 			Assert.Equal("Пицца Маргарита", new MenuItemsClient(config, null, new CachingService()).GetMenuItems().First().Name);
-			Assert.Equal("0001", new UniversalCommunicatorClient(Fabric, null, new UniversalCommutatorConfig { Server = server, Token = "uc-token" }).CasheNumber());
+			Assert.Equal("0001", new UniversalCommunicatorClient(Fabric, null, new UniversalCommutatorConfig { Server = server, Token = "uc-token" }).CashNumber());
 
 			config.TerminalId = "terminal-2";
 			Assert.Null(new OrganizationClient(config, null, new CachingService()).GetOrganization());
@@ -43,7 +43,7 @@ namespace Plugin.Tests
 
 			Assert.Null(new OrganizationClient(config, null, new CachingService()).GetOrganization());
 			Assert.Empty(new MenuItemsClient(config, null, new CachingService()).GetMenuItems());
-			Assert.Null(communicator.CasheNumber());
+			Assert.Null(communicator.CashNumber());
 			Assert.False(communicator.OpenZReport());
 			Assert.False(services.ShiftOpen);
 		}

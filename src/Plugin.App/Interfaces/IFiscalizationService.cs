@@ -24,7 +24,7 @@ namespace Plugin.App.Interfaces
 		/// <summary>
 		/// Метод формирует фискальный блок чека
 		/// </summary>
-		Document GetFiscalData(SaleResponseInfo fiscalData, string casheNumber);
+		Document GetFiscalData(SaleResponseInfo fiscalData, string cashNumber);
 
 		/// <summary>
 		/// Метод формирует блок чека с QR-кодом обратной связи

@@ -101,7 +101,7 @@ namespace Plugin.App.Services
 		/// <inheritdoc/>
 		public Document GetFiscalData(
 			SaleResponseInfo fiscalData,
-			string casheNumber)
+			string cashNumber)
 		{
 			var document = new Document { Markup = new XElement("left") };
 
@@ -109,7 +109,7 @@ namespace Plugin.App.Services
 
 			document.Markup.Add(new XElement("pair",
 				new XAttribute("left", "Номер версии ВК"),
-				new XAttribute("right", casheNumber)));
+				new XAttribute("right", cashNumber)));
 
 			document.Markup.Add(new XElement("pair",
 				new XAttribute("left", "Серийный номер ФМ"),

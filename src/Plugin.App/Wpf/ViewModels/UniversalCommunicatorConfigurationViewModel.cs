@@ -80,8 +80,8 @@ namespace Plugin.App.Wpf.ViewModels
             {
                 var client = new UniversalCommunicatorClient(_lifetimeScope.Resolve<HttpClientFabric>(), _logger,
                     flowData.Configuration);
-                var cacheNumber = client.CasheNumber();
-                if (string.IsNullOrEmpty(cacheNumber))
+                var cashNumber = client.CashNumber();
+                if (string.IsNullOrEmpty(cashNumber))
                 {
                     flowData.Exception =
                         new Exception("Не корректные настройки для подключения к UniversalCommunicator");
