@@ -31,7 +31,7 @@ namespace Plugin.App.Wpf.Converts
 		{
 			if (value is Visibility visibility)
 			{
-				return visibility == Visibility.Visible ^ Not ? true : false;
+				return visibility == Visibility.Visible ^ Not;
 			}
 			return DependencyProperty.UnsetValue;
 		}
