@@ -355,7 +355,7 @@ namespace Plugin.App.Wpf.ViewModels
 
         #region ViewModel life
 
-        [UsedImplicitly] public string UrlPathSegment => $"{nameof(UniversalCommunicatorConfigurationViewModel)}";
+        [UsedImplicitly] public string UrlPathSegment => nameof(UniversalCommunicatorConfigurationViewModel);
         public IScreen HostScreen { get; }
 
         public UniversalCommunicatorConfigurationViewModel(ILifetimeScope lifetimeScope, IViewManager viewManager,
