@@ -207,7 +207,7 @@ namespace Plugin.App.Wpf.ViewModels
 
         #endregion
 
-        #region Food Api
+        #region Front Api
 
         [Reactive] public IViewManager ViewManager { get; set; }
 
